@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Managers {
+
+public class  SpawnPool : MonoBehaviour {
+	public List<PrefabPool>  prefabPoolCollection;
+	void  Start (){
+		if (prefabPoolCollection == null) {
+			Manager.Debug.Display("SpawnPool - No prefabs defined...", Extensions.MessageType.Warning);
+			return;
+		}
+
+		foreach (PrefabPool pool in prefabPoolCollection) {
+			
+			if(pool == null || pool.prefab == null){
+				continue;
+			}
+			
+		}
+	}
+	
+	/// <summary>
+	/// Drives culling: each configured pool gets one Poll per frame.
+	/// </summary>
+	void  Update (){
+		if (prefabPoolCollection == null) {
+			return;
+		}
+
+		foreach (PrefabPool pool in prefabPoolCollection) {
+			pool.Poll();
+		}
+	}
+}
+
+}
