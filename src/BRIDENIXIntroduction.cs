@@ -20,7 +20,7 @@ public class BRIDENIXIntroduction : MonoBehaviour {
         Managers.Manager.Debug.Display("Starting the logo animation", Extensions.MessageType.Message);
 
         // Every language other than English plays the Bahasa clip.
-        if(Managers.Manager.Language.CurrentLanguage == Modules.SystemLanguage.English) {
+        if(Managers.Manager.Language.CurrentLanguage == Ralleria.Defaults.Vernacular.English) {
             gameObject.GetComponent<Animator>().Play("IntroductionEnglish");
         }
         else {

@@ -49,11 +49,11 @@ public class BikeRaceColors : MonoBehaviour {
                 break;
             }
             case Ralleria.Defaults.BikeColors.R25_Red: {
-                texture = Ralleria.Defaults.BikeTextures.R25_Texture[1];
+                texture = Ralleria.Defaults.BikeTextures.R25_Texture[0];
                 break;
             }
             case Ralleria.Defaults.BikeColors.R25_Blue: {
-                texture = Ralleria.Defaults.BikeTextures.R25_Texture[0];
+                texture = Ralleria.Defaults.BikeTextures.R25_Texture[1];
                 break;
             }
             default: {

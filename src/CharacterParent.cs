@@ -56,7 +56,7 @@ public class CharacterParent : MonoBehaviour
 		string bodyGear;
 		string helmetGear;
 		
-		if (Module.Stages.Data.CurrentRiderColor == RiderColors.RalleriaOrange)
+		if (Module.Stages.Data.CurrentRiderColor == RiderColors.Ralleria1)
 		{
 			bodyGear = "RiderOrange";
 			helmetGear = "HelmetRalleria1";

@@ -35,7 +35,7 @@ public class RiderLeathers : MonoBehaviour
 		string bodyGear;
 		string helmetGear;
 		
-		if (Module.Stages.Data.CurrentRiderColor == RiderColors.RalleriaOrange)
+		if (Module.Stages.Data.CurrentRiderColor == RiderColors.Ralleria1)
 		{
 			bodyGear = "RiderOrange";
 			helmetGear = "HelmetRalleria1";

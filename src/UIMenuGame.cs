@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using RaceController = Ralleria.Race.RaceController;
 using RaceControllerActivity = Ralleria.Race.RaceControllerActivity;
 using RaceId = Ralleria.Race.RaceId;
+using BikeTelemetry = Ralleria.Race.RaceTelemetry;
 
 /// <summary>
 /// Drives the in-race display: the start prompt, the start lights, the live speed, gear, lap,
@@ -112,8 +113,8 @@ public class UIMenuGame : MonoBehaviour
     private int laps;
     private float speed;
     /// <summary>
-    /// Telemetry speed is scaled by this before unit conversion. For example, 30 m/s becomes 20.01
-    /// m/s, which shows as "72" km/h.
+    /// Telemetry speed (km/h or mph) is scaled by this before it is shown. For example, 108 km/h
+    /// shows as "72".
     /// </summary>
     private float speedReductionFactor = 0.667f;
 
@@ -226,12 +227,9 @@ public class UIMenuGame : MonoBehaviour
             {
                 speed = raceTelem.Speed() * speedReductionFactor;
 
-                // Only the number changes with the units setting. The units label is set in
+                // The telemetry already converts to the units setting. The units label is set in
                 // OnLanguageChanged.
-                if (Managers.Manager.Preference.Data.Units == Ralleria.Defaults.MeasurementSetting.Metric)    
-                    textSpeedValue.text = Convert_Ms_Kmh(speed).ToString("F0");
-                else
-                    textSpeedValue.text = Convert_Ms_Mph(speed).ToString("F0");                
+                textSpeedValue.text = speed.ToString("F0");
 
                 textGearValue.text = raceTelem.Gear();
 
@@ -280,7 +278,7 @@ public class UIMenuGame : MonoBehaviour
     {
         string gear = string.Empty;
 
-        if (Modules.Module.Stages.Data.CurrentBike == Ralleria.Defaults.BikeClass.R15)
+        if (Modules.Module.Stages.Data.CurrentBike == Ralleria.Defaults.BikeClass.Y15)
         {
             if (speed == 0f)
                 gear = "N";
@@ -442,7 +440,7 @@ public class UIMenuGame : MonoBehaviour
         textRaceLap.text = Managers.Manager.Language.GetString("labelRaceLap");
         textRacePlacing.text = Managers.Manager.Language.GetString("labelRacePlacing");
 
-        if (Managers.Manager.Preference.Data.Units == Ralleria.Defaults.MeasurementSetting.Metric)        
+        if (Managers.Manager.Preference.Data.Units == Ralleria.Defaults.UnitSetting.Metric)        
             textSpeedUnits.text = Managers.Manager.Language.GetString("labelRaceKmh");
         else
             textSpeedUnits.text = Managers.Manager.Language.GetString("labelRaceMph");

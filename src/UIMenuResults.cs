@@ -116,6 +116,7 @@ public class UIMenuResults : MonoBehaviour
         {
             // update the current*things and load the track
             Modules.Module.Stages.Data.CurrentBike = Modules.Module.Stages.Data.ProgressBike;
+            Managers.Manager.Preference.Data.CurrentBikeClass = Modules.Module.Stages.Data.ProgressBike;
             // Progress values become the current bike and track, and the highlight is refreshed
             // once they are replaced.
             Modules.Module.Stages.Data.CurrentTrack = Modules.Module.Stages.Data.ProgressTrack;

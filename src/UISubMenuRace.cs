@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Ralleria;
 using Ralleria.Defaults;
-using Ralleria.Defaults.Messages;
 
 //----
 
@@ -107,7 +106,7 @@ public class UISubMenuRace : MonoBehaviour
 				// reads the right location.
 				Manager.Audio.FadeMenuMusic();
 				Module.Stages.Data.CurrentTrack = TrackLocation.Malaysia;
-				Manager.Scene.SetSceneAsync(Defaults.SceneNames.TrackMalaysia);
+				Manager.Scene.SetSceneAsync(SceneNames.TrackMalaysia);
 			}
 			else if (button == buttonTrackIndonesia)
 			{
@@ -115,7 +114,7 @@ public class UISubMenuRace : MonoBehaviour
 
 				Manager.Audio.FadeMenuMusic();
 				Module.Stages.Data.CurrentTrack = TrackLocation.Indonesia;
-				Manager.Scene.SetSceneAsync(Defaults.SceneNames.TrackIndonesia);
+				Manager.Scene.SetSceneAsync(SceneNames.TrackIndonesia);
 			}
 			else if (button == buttonTrackJapan)
 			{
@@ -123,7 +122,7 @@ public class UISubMenuRace : MonoBehaviour
 
 				Manager.Audio.FadeMenuMusic();
 				Module.Stages.Data.CurrentTrack = TrackLocation.Japan;
-				Manager.Scene.SetSceneAsync(Defaults.SceneNames.TrackJapan);
+				Manager.Scene.SetSceneAsync(SceneNames.TrackJapan);
 			}
 		}
 	}
@@ -263,7 +262,7 @@ public class UISubMenuRace : MonoBehaviour
 		string indonesiaTotalDistance = string.Empty;
 		string japanTotalDistance = string.Empty;
 
-		if (Manager.Preference.Data.Units == Units.Metric)
+		if (Manager.Preference.Data.Units == UnitSetting.Metric)
 		{
 			units += Manager.Language.GetString("labelDistanceKm");
 

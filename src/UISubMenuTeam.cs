@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Ralleria;
 using Ralleria.Defaults;
-using Ralleria.Defaults.Messages;
 
 //----
 

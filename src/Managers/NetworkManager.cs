@@ -8,6 +8,7 @@ namespace Managers
     {
 
         private bool wasConnected;
+        [SerializeField]
         private string url = "http://www.google.com";
 
         public bool WasConnected

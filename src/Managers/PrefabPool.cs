@@ -80,7 +80,7 @@ public class PrefabPool {
 		
 		if(Time.time > timeOfLastCull + cullDelay){
 			timeOfLastCull = Time.time;
-			for (int i=cullAbove; i<=pool.Count; i++){
+			while (pool.Count > cullAbove){
 				Object.Destroy(pool.Pop());
 			}
 		}

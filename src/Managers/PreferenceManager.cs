@@ -1,5 +1,5 @@
 using UnityEngine;
-using Ralleria;
+using Defaults = Ralleria.Defaults;
 
 namespace Managers {
 
@@ -10,7 +10,7 @@ public class PreferenceManager : MonoBehaviour {
 	bool			_debugEnabled;
 	PrefsData		_data;
 	/// <summary>
-	/// Starts at the built-in version and is replaced by the stored "Version" in Start.
+	/// Start compares the stored "Version" with it, then keeps PrefsData.Version, the version now stored.
 	/// </summary>
 	int				_dataVersion			= DATAVERSION;
 	const int		DATAVERSION				= 1;
@@ -51,6 +51,7 @@ public class PreferenceManager : MonoBehaviour {
 			Manager.Debug.Display("Using default preferences", Extensions.MessageType.Debug);
 			SaveDefaultPrefs();
 		}
+		_dataVersion = _data.Version;
 		
 		UpdateManagers();
 	}

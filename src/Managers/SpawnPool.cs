@@ -16,7 +16,7 @@ public class  SpawnPool : MonoBehaviour {
 			if(pool == null || pool.prefab == null){
 				continue;
 			}
-			
+			Manager.Pool.AddPrefabPool(pool, gameObject);
 		}
 	}
 	

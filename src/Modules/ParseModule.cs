@@ -232,7 +232,7 @@ namespace Modules
             string header;
             string message;
 
-            if (Manager.Language.CurrentLanguage == Defaults.Language.English)
+            if (Manager.Language.CurrentLanguage == Vernacular.English)
             {
                 if (!config.TryGetValue<string>("announceHeaderEnglish", out header))
                     return;

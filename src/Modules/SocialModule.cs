@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using Extensions = Defaults.Extensions;
 
 namespace Modules
 {

@@ -1,6 +1,6 @@
 using Managers;
 using Ralleria.Defaults;
-using Ralleria.GameUI;
+using RHand = Ralleria.Defaults.SteeringHand;
 using Ralleria.Race;
 using UnityEngine;
 

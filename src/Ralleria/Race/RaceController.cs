@@ -33,7 +33,7 @@ namespace Ralleria.Race
         [SerializeField] private bool useDroids;
 
         [Header("Camera")]
-        public RalleriaCamera bikeCamera;
+        public BikeCamera bikeCamera;
 
         [Header("Racer Prefabs (Set from Resources)")]
         [SerializeField] private GameObject playerRider;
@@ -396,8 +396,8 @@ namespace Ralleria.Race
             playerController.DelayForCrash = delayForCrash;
 
             // The camera follows only the player.
-            bikeCamera.Target = player.transform;
-            bikeCamera.CameraRiderView = playerController.RiderView;
+            bikeCamera.target = player.transform;
+            bikeCamera.cameraRiderView = playerController.RiderView;
 
         }
         #endregion
