@@ -33,6 +33,13 @@ namespace Tests
             return Output.ToString();
         }
 
+        /// <summary>A serialized field of a scene component, as the inspector holds it.</summary>
+        protected static T Field<T>(object component, string name)
+        {
+            return (T)component.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
+                | System.Reflection.BindingFlags.NonPublic).GetValue(component);
+        }
+
         /// <summary>Runs frames until the condition holds (Parse answers come from other threads).</summary>
         protected static void RunUntil(Func<bool> condition, int frames = 600)
         {
