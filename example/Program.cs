@@ -6,7 +6,7 @@ namespace Example
 {
     /// <summary>
     /// The start: boots the game, then plays it from standard input, a command a line (see Commands).
-    /// Usage: Example [--data &lt;dir&gt;] [--url &lt;url&gt;]
+    /// Usage: Example [--data &lt;dir&gt;] [--url &lt;url&gt;] [--config &lt;key&gt;=&lt;value&gt;]...
     /// </summary>
     static class Program
     {
@@ -22,9 +22,15 @@ namespace Example
                     data = args[++i];
                 else if (args[i] == "--url" && i + 1 < args.Length)
                     url = args[++i];
+                else if (args[i] == "--config" && i + 1 < args.Length && args[i + 1].Contains("="))
+                {
+                    // The server admin's part: a Parse config parameter (e.g. the announcement's texts).
+                    string[] parameter = args[++i].Split(new[] { '=' }, 2);
+                    Parse.ParseServer.SetConfig(parameter[0], parameter[1]);
+                }
                 else
                 {
-                    Console.Error.WriteLine("usage: Example [--data <dir>] [--url <url>]");
+                    Console.Error.WriteLine("usage: Example [--data <dir>] [--url <url>] [--config <key>=<value>]...");
                     return 2;
                 }
             }

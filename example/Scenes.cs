@@ -65,6 +65,8 @@ namespace Example
 
             BikesParent bikes = Child(null, "Bikes").AddComponent<BikesParent>();
             bikes.bikes = new[] { GarageBike(bikes, BikeClass.Y15), GarageBike(bikes, BikeClass.R25) };
+            // Saved showing the default bike only: BikesParent switches models on a change of class.
+            bikes.bikes[1].bikeParent.SetActive(false);
             GameObject character = Child(null, "Character");
             character.AddComponent<Animator>();
             CharacterParent rider = character.AddComponent<CharacterParent>();
@@ -148,6 +150,8 @@ namespace Example
             RaceController race = controller.AddComponent<RaceController>();
             race.bikeCamera = MainCamera("BikeCamera").AddComponent<BikeCamera>();
             Fill(race.bikeCamera);
+            // The per-frame path: the fixed-step one keeps the camera level (no roll with the steering).
+            race.bikeCamera.unityFixedUpdate = false;
             RaceIntroduction introduction = Child(controller.transform, "RaceIntroduction").AddComponent<RaceIntroduction>();
             Child(introduction.transform, "IntroductionCamera").AddComponent<Camera>();
             Set(race, "raceIntroduction", introduction);

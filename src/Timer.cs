@@ -197,7 +197,7 @@ public class Timer : MonoBehaviour
 	string BuildLapSpan (float secs)
 	{
 		var countDown = System.TimeSpan.FromSeconds ((double)secs);
-		int milliSecs = countDown.Milliseconds / 100;
+		int milliSecs = countDown.Milliseconds / 10;
 		
 		return string.Format ("{0:D2}:{1:D2}.{2:D2}", countDown.Minutes, countDown.Seconds, milliSecs);
 	}

@@ -310,8 +310,9 @@ public class UISubMenuGarage : MonoBehaviour {
         }
 
         // The bike view is updated only after the stage data and preference already hold the new
-        // class.
+        // class, and the model is painted in its restored colour.
         bikesParent.ChangeBikeClass();
+        bikesParent.ChangeBikeColor();
         Managers.Manager.Preference.SaveBikeClass();
 
         // Button Component

@@ -637,20 +637,14 @@ public class UISubMenuOptions : MonoBehaviour
 		//--------------------
 		Managers.Manager.Preference.Data.Units = (UnitSetting)revertUnits;
 		Managers.Manager.Preference.Data.Graphics = (GraphicSetting)revertGraphics;
-		// Steering is restored before the check below, so the sensitivity chosen matches the
-		// restored steering mode. Only that one of the two captured sensitivities is reapplied.
+		// Both captured sensitivities are reapplied: either may have changed live, whichever
+		// steering mode was shown at the time.
 		Managers.Manager.Preference.Data.Steering = (SteeringControl)revertSteering;
 		Managers.Manager.Preference.Data.Horizon = (HorizonControl)revertHorizon;
 		Managers.Manager.Preference.Data.Hand = (SteeringHand)revertHand;
 
-		if (Managers.Manager.Preference.Data.Steering == SteeringControl.Tilt)
-		{
-			Managers.Manager.Preference.SetControllerSensitivity(revertTiltSensitivity);
-		}
-		else
-		{
-			Managers.Manager.Preference.SetControllerSensitivity(revertJoystickSensitivity);
-		}
+		Managers.Manager.Preference.Data.TiltSensitivity = revertTiltSensitivity;
+		Managers.Manager.Preference.Data.JoystickSensitivity = revertJoystickSensitivity;
 
 		// REVERT AUDIO
 		//-------------

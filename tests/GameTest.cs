@@ -23,6 +23,8 @@ namespace Tests
         {
             ParseServer.Reset();
             Boot.Start(DataPath, "http://127.0.0.1:9/");
+            // The device signs in (on other threads) at start; no test begins with it half done.
+            RunUntil(() => Modules.Module.Profile.Data != null);
         }
 
         /// <summary>A command as the start takes it; returns what it printed.</summary>
@@ -41,7 +43,7 @@ namespace Tests
         }
 
         /// <summary>Runs frames until the condition holds (Parse answers come from other threads).</summary>
-        protected static void RunUntil(Func<bool> condition, int frames = 600)
+        protected static void RunUntil(Func<bool> condition, int frames = 3000)
         {
             for (int i = 0; i < frames && !condition(); i++)
             {
@@ -53,6 +55,12 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            // Parse answers still on their way land in this test's store, not the next one's.
+            for (int i = 0; i < 30; i++)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
             Engine.Reset();
             ParseServer.Reset();
             try { Directory.Delete(DataPath, true); } catch (IOException) { }

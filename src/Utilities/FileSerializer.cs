@@ -26,9 +26,9 @@ namespace Utilities
         }
 
         /// <summary>
-        /// False when the file is missing or cannot be read; data is then default(T).
+        /// False when the file is missing or cannot be read; data is then a new T.
         /// </summary>
-        public static bool DeSerialize<T>(string file, SaveMode mode, out T data)
+        public static bool DeSerialize<T>(string file, SaveMode mode, out T data) where T : new()
         {
             data = default(T);
             try
@@ -48,7 +48,7 @@ namespace Utilities
             catch (Exception e)
             {
                 Debug.LogWarning("FileSerializer: cannot read " + file + ": " + e.Message);
-                data = default(T);
+                data = new T();
                 return false;
             }
         }
