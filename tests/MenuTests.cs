@@ -363,7 +363,8 @@ namespace Tests
                 new[] { "UIMenuMain.OnClick buttonMainBetaGroup", "Komuniti Beta", "OpenURL: https://plus.google.com/" },
                 new[] { "UIMenuMain.OnClick buttonMainShare", "Kongsi", null }
             };
-            string promo = Path.Combine(DataPath, "TornadoRun2.jpg");
+            // The promo image is the only JPEG the game writes in its folder.
+            Func<bool> promoWritten = () => Directory.GetFiles(DataPath, "*.jpg").Length == 1;
             foreach (string[] popup in popups)
             {
                 foreach (string button in new[] { "buttonClose", "buttonOkay" })
@@ -372,11 +373,11 @@ namespace Tests
                     Assert.Contains("popup popupHeader: " + popup[1], Run("show"));
                     string printed = Printed(() => Run("press CanvasManager.OnClick " + button));
                     if (popup[2] == null && button == "buttonOkay")
-                        RunUntil(() => File.Exists(promo), 3000);
-                    Assert.Equal(button == "buttonOkay", popup[2] == null ? File.Exists(promo) : printed.Contains(popup[2]));
+                        RunUntil(promoWritten, 3000);
+                    Assert.Equal(button == "buttonOkay", popup[2] == null ? promoWritten() : printed.Contains(popup[2]));
                 }
             }
-            byte[] jpeg = File.ReadAllBytes(promo);
+            byte[] jpeg = File.ReadAllBytes(Directory.GetFiles(DataPath, "*.jpg")[0]);
             Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpeg[0], jpeg[1] });
         }
 

@@ -6,13 +6,11 @@ using UnityEngine;
 namespace Utilities
 {
     /// <summary>
-    /// Normal writes the BinaryFormatter bytes; Encrypted writes them as Pengekodan text (AES with
-    /// the device key, Base64), so the file only opens on the device that wrote it.
+    /// Normal writes the BinaryFormatter bytes as they are.
     /// </summary>
     public enum SaveMode
     {
-        Normal,
-        Encrypted
+        Normal
     }
 
     /// <summary>
@@ -34,11 +32,6 @@ namespace Utilities
             try
             {
                 byte[] bytes = File.ReadAllBytes(FullPath(file));
-                if (mode == SaveMode.Encrypted)
-                {
-                    string text = new Pengekodan().Reveal(System.Text.Encoding.UTF8.GetString(bytes));
-                    bytes = Convert.FromBase64String(text);
-                }
                 using (MemoryStream stream = new MemoryStream(bytes))
                 {
                     data = (T)new BinaryFormatter().Deserialize(stream);
@@ -65,11 +58,6 @@ namespace Utilities
                 {
                     new BinaryFormatter().Serialize(stream, data);
                     bytes = stream.ToArray();
-                }
-                if (mode == SaveMode.Encrypted)
-                {
-                    string text = new Pengekodan().Create(Convert.ToBase64String(bytes));
-                    bytes = System.Text.Encoding.UTF8.GetBytes(text);
                 }
                 Directory.CreateDirectory(Application.persistentDataPath);
                 File.WriteAllBytes(FullPath(file), bytes);

@@ -62,10 +62,8 @@ namespace UnityEngine
         const int DefaultLevel = 3;
         static int level = DefaultLevel;
 
-        public static string[] names
-        {
-            get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; }
-        }
+        // Unity's six default levels: Fastest, Fast, Simple, Good, Beautiful, Fantastic.
+        const int Levels = 6;
 
         public static int GetQualityLevel()
         {
@@ -74,7 +72,7 @@ namespace UnityEngine
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true)
         {
-            level = Math.Max(0, Math.Min(names.Length - 1, index));
+            level = Math.Max(0, Math.Min(Levels - 1, index));
         }
 
         internal static void Reset()

@@ -23,15 +23,12 @@ namespace UnityEngine
 
         public string error { get; private set; }
 
-        public string text { get; private set; } = "";
-
         async Task Get(string url)
         {
             try
             {
                 using (HttpResponseMessage response = await client.GetAsync(url))
                 {
-                    text = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode)
                         error = (int)response.StatusCode + " " + response.ReasonPhrase;
                 }

@@ -32,27 +32,13 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        private float _min;
-        private float _max = 1f;
         private float _value;
 
-        /// Clamped to minValue..maxValue.
+        /// Clamped to the slider's range, 0..1 (Unity's default).
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp(value, _min, _max); }
-        }
-
-        public float minValue
-        {
-            get { return _min; }
-            set { _min = value; this.value = _value; }
-        }
-
-        public float maxValue
-        {
-            get { return _max; }
-            set { _max = value; this.value = _value; }
+            set { _value = Mathf.Clamp(value, 0f, 1f); }
         }
     }
 
