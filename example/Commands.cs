@@ -59,7 +59,7 @@ namespace Example
                 case "wait":
                     if (words.Length == 2 && Number(words[1], out x))
                     {
-                        Engine.RunSeconds(x);
+                        Play((int)Math.Ceiling(x * 60f - 1e-4f));
                         return !Engine.QuitRequested;
                     }
                     error = "usage: wait <seconds>";
@@ -78,8 +78,21 @@ namespace Example
                 output.WriteLine(error);
                 return !Engine.QuitRequested;
             }
-            Engine.Run(Frames);
+            Play(Frames);
             return !Engine.QuitRequested;
+        }
+
+        /// <summary>
+        /// Runs frames, each leaving the game's other threads (Parse answers, encoders) a moment, as
+        /// frames take real time in the player.
+        /// </summary>
+        static void Play(int frames)
+        {
+            for (int i = 0; i < frames && !Engine.QuitRequested; i++)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(1);
+            }
         }
 
         /// <summary>press Component.Handler [field]: the handler gets the field's object (or the component
@@ -148,7 +161,7 @@ namespace Example
                 drag.OnPointerDown(new PointerEventData());
                 drag.OnDrag(new PointerEventData { delta = new Vector2(dx, dy) });
             }, output);
-            Engine.Run(Frames);
+            Play(Frames);
             Call(() => drag.OnPointerUp(new PointerEventData()), output);
             return null;
         }
