@@ -92,7 +92,7 @@ namespace Tests
         /// <summary>Signed in, from the start menu to the team room's profile form.</summary>
         void EditProfile()
         {
-            RunUntil(() => Module.Profile.Data != null, 3000);
+            RunUntil(() => Module.Profile.Data != null);
             Run("press UIMenuStart.OnClick _buttonStart");
             RunUntil(() => Engine.CurrentScene == "MenuMain", 60);
             Run("wait 1");

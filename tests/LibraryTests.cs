@@ -237,7 +237,7 @@ namespace Tests
             {
                 Task<string> request = Answer(listener);
                 Boot.Start(DataPath, "http://127.0.0.1:" + port + "/check");
-                RunUntil(() => Manager.Network.WasConnected, 3000);
+                RunUntil(() => Manager.Network.WasConnected);
                 Assert.StartsWith("GET /check ", request.Result);
             }
             finally
@@ -248,7 +248,7 @@ namespace Tests
             // Nothing listens there now: a later request to the same url ends, then the game's has too.
             Boot.Start(DataPath, "http://127.0.0.1:" + port + "/check");
             WWW probe = new WWW("http://127.0.0.1:" + port + "/check");
-            RunUntil(() => probe.isDone, 3000);
+            RunUntil(() => probe.isDone);
             Engine.Step();
             Assert.NotNull(probe.error);
             Assert.False(Manager.Network.WasConnected);

@@ -22,7 +22,7 @@ namespace Tests
         void EnterMainMenu()
         {
             // The team room reads the profile, signed in (on other threads) since the boot.
-            RunUntil(() => Module.Profile.Data != null, 3000);
+            RunUntil(() => Module.Profile.Data != null);
             Run("press UIMenuStart.OnClick _buttonStart");
             RunUntil(() => Engine.CurrentScene == "MenuMain", 60);
             Run("wait 1");
@@ -221,7 +221,7 @@ namespace Tests
             ParseUser.CurrentUser["playerNumber"] = "27";
             ParseUser.CurrentUser["playerCountry"] = "MY";
             System.Threading.Tasks.Task save = ParseUser.CurrentUser.SaveAsync();
-            RunUntil(() => save.IsCompleted, 3000);
+            RunUntil(() => save.IsCompleted);
             Restart();
             EnterMainMenu();
             Run("press UIMenuMain.OnClick buttonMainTeam");
@@ -373,7 +373,7 @@ namespace Tests
                     Assert.Contains("popup popupHeader: " + popup[1], Run("show"));
                     string printed = Printed(() => Run("press CanvasManager.OnClick " + button));
                     if (popup[2] == null && button == "buttonOkay")
-                        RunUntil(promoWritten, 3000);
+                        RunUntil(promoWritten);
                     Assert.Equal(button == "buttonOkay", popup[2] == null ? promoWritten() : printed.Contains(popup[2]));
                 }
             }
@@ -409,7 +409,7 @@ namespace Tests
             Assert.False(Manager.Canvas.IsShowing);
 
             // The config comes with the boot's first Parse answers, before the sign-in's.
-            RunUntil(() => Module.Profile.Data != null, 3000);
+            RunUntil(() => Module.Profile.Data != null);
             Run("wait 15");
             VisitMainMenuAgain();
             Assert.Contains("popup popupMessage: Message Bahasa", Run("show"));

@@ -23,7 +23,7 @@ namespace Tests
         [Fact]
         public void NewDeviceSignsUpAndLogsInWithTheServersProfile()
         {
-            Until(() => Module.Profile.Data != null);
+            RunUntil(() => Module.Profile.Data != null);
             ParseObject user = Assert.Single(ParseServer.Objects("_User"));
             Assert.Equal(user.ObjectId, ParseUser.CurrentUser.ObjectId);
             Assert.Equal("player", Module.Profile.Data.PlayerName);
@@ -34,18 +34,18 @@ namespace Tests
         [Fact]
         public void KnownDeviceLogsStraightInAndATakenNameGetsNoProfile()
         {
-            Until(() => Module.Profile.Data != null);
+            RunUntil(() => Module.Profile.Data != null);
             Module.Profile.Data.PlayerName = "Rossi";
             Module.Profile.ParseSave();
-            Until(() => (string)ParseServer.Objects("_User")[0]["playerName"] == "Rossi");
+            RunUntil(() => (string)ParseServer.Objects("_User")[0]["playerName"] == "Rossi");
             ParseObject device = ParseServer.Objects("_User")[0];
 
             // New runs of a known device: with the session kept, then logged out; no second sign-up.
             Boot.Start(DataPath, Url);
-            Until(() => Module.Profile.Data != null);
+            RunUntil(() => Module.Profile.Data != null);
             ParseUser.LogOut();
             Boot.Start(DataPath, Url);
-            Until(() => Module.Profile.Data != null);
+            RunUntil(() => Module.Profile.Data != null);
             Assert.Equal("Rossi", Module.Profile.Data.PlayerName);
             Assert.Single(ParseServer.Objects("_User"));
 
@@ -60,7 +60,7 @@ namespace Tests
             {
                 Boot.Start(DataPath, Url);
                 // The log-in's failure is logged just before the sign-up is sent.
-                Until(() => { lock (log) { return text.ToString().Contains("Got an error"); } });
+                RunUntil(() => { lock (log) { return text.ToString().Contains("Got an error"); } });
                 Settle();
             }
             finally
@@ -75,7 +75,7 @@ namespace Tests
         [Fact]
         public void AppOpenedEventReachesTheServerAtStart()
         {
-            Until(() => ParseServer.Events.Count > 0 && Module.Profile.Data != null);
+            RunUntil(() => ParseServer.Events.Count > 0 && Module.Profile.Data != null);
             Assert.Equal("AppOpened", ParseServer.Events[0].Key);
         }
 
@@ -112,7 +112,7 @@ namespace Tests
             Assert.Contains("inputProfileEditCode: MY", form);
 
             Run("press UISubMenuTeam.OnClick buttonProfileEditOkay");
-            Until(() => Tracks.SelectMany(ParseServer.Objects).Count(r => (string)r["racingName"] == "Ali 7") == 2);
+            RunUntil(() => Tracks.SelectMany(ParseServer.Objects).Count(r => (string)r["racingName"] == "Ali 7") == 2);
             ParseObject user = Assert.Single(ParseServer.Objects("_User"));
             Assert.Equal(new object[] { "Ali 7", "46", "MY" }, new[] { user["playerName"], user["playerNumber"], user["playerCountry"] });
             Assert.Equal("Budi", ParseServer.Objects("Malaysia").Single(r => (string)r["parentId"] == "rival")["racingName"]);
@@ -131,7 +131,7 @@ namespace Tests
             Rivals();
             Run("press UIMenuMain.OnClick buttonMainLeaderboard");
             UISubMenuLeaderboard board = Object.FindObjectOfType<UISubMenuLeaderboard>();
-            Until(() => Rows(board).Length == 4);
+            RunUntil(() => Rows(board).Length == 4);
             UILeaderboardItem[] rows = Rows(board);
             Assert.StartsWith("LeaderboardItemBlank", rows[0].name);
             Assert.StartsWith("LeaderboardItemBlank", rows[3].name);
@@ -148,7 +148,7 @@ namespace Tests
             Run("press UIMenuMain.OnClick buttonMainLeaderboard");
             UISubMenuLeaderboard board = Object.FindObjectOfType<UISubMenuLeaderboard>();
             UIButtonTabDrawer tracks = Field<UIButtonTabDrawer>(board, "buttonTrackSelect");
-            Until(() => tracks.interactable);
+            RunUntil(() => tracks.interactable);
 
             // While the lookup for Any runs, the drawers are blocked; they are freed when it ends.
             board.OnClickTabDrawer(Field<UIButtonTabDrawer>(board, "buttonBikeSelect"));
@@ -156,19 +156,19 @@ namespace Tests
             Assert.False(tracks.interactable);
             board.OnClickTabDrawer(tracks);
             Assert.False(tracks.isOpen);
-            Until(() => tracks.interactable);
+            RunUntil(() => tracks.interactable);
             Assert.Equal(new[] { "Budi", "Ali", "Kenji" }, Rows(board).Skip(1).Take(3).Select(r => Field<Text>(r, "playerName").text));
             Assert.Equal(5, Rows(board).Length);
 
             Run("press UISubMenuLeaderboard.OnClickTabDrawer buttonTrackSelect");
             Run("press UISubMenuLeaderboard.OnTrackSelect buttonTrack2");
-            Until(() => tracks.interactable);
+            RunUntil(() => tracks.interactable);
             Assert.Equal(2, Rows(board).Length);
 
             // Refresh looks again: a record set meanwhile appears.
             Record("Indonesia", "rival", "Dewi", "R25", "ID", 99f);
             Run("press UISubMenuLeaderboard.OnClick buttonLeaderboardRefresh");
-            Until(() => Rows(board).Length == 3);
+            RunUntil(() => Rows(board).Length == 3);
             Assert.Equal("1 Dewi R25 ID 01:39.00", Line(Rows(board)[1]));
         }
 
@@ -185,7 +185,7 @@ namespace Tests
             Run("wait 70");
             string results = Run("show");
             Assert.Contains("textResultsPositionValue: 1st", results);
-            Until(() => ParseServer.Objects("Malaysia").Count == 1);
+            RunUntil(() => ParseServer.Objects("Malaysia").Count == 1);
             ParseObject record = ParseServer.Objects("Malaysia")[0];
             Assert.Equal(new object[] { ParseUser.CurrentUser.ObjectId, "player", "Y15", "--" },
                 new[] { record["parentId"], record["racingName"], record["bikeClass"], record["countryCode"] });
@@ -202,7 +202,7 @@ namespace Tests
             Run("wait 1");
             UIMenuResults results = Object.FindObjectOfType<UIMenuResults>();
             results.Show(1, 80f, 0, 0);
-            Until(() => ParseServer.Objects("Malaysia").Count == 1);
+            RunUntil(() => ParseServer.Objects("Malaysia").Count == 1);
 
             results.Show(1, 85f, 0, 0);
             results.Show(2, 60f, 0, 0);
@@ -211,7 +211,7 @@ namespace Tests
 
             // 81 s less 2 logos (1 s each) and 4 time pickups (0.15 s each): 78.4 s.
             results.Show(1, 81f, 2, 4);
-            Until(() => (float)ParseServer.Objects("Malaysia")[0]["timeSecs"] < 80f);
+            RunUntil(() => (float)ParseServer.Objects("Malaysia")[0]["timeSecs"] < 80f);
             Assert.Equal(78.4f, (float)Assert.Single(ParseServer.Objects("Malaysia"))["timeSecs"], 3);
         }
 
@@ -232,23 +232,17 @@ namespace Tests
             Run("press UISubMenuOptions.OnClickReset buttonReset");
             Assert.Contains("popup popupMessage: Reset your game progress?", Run("show"));
             Run("press CanvasManager.OnClick buttonOkay");
-            Until(() => Tracks.SelectMany(ParseServer.Objects).Count() == 1);
+            RunUntil(() => Tracks.SelectMany(ParseServer.Objects).Count() == 1);
             Assert.Equal("Kenji", ParseServer.Objects("Japan")[0]["racingName"]);
         }
 
         /// <summary>Waits for the sign-in, then takes the start menu to the main menu.</summary>
         void ToMainMenu()
         {
-            Until(() => Module.Profile.Data != null);
+            RunUntil(() => Module.Profile.Data != null);
             Run("press UIMenuStart.OnClick _buttonStart");
             RunUntil(() => Engine.CurrentScene == "MenuMain", 60);
             Run("wait 1");
-        }
-
-        /// <summary>Waits for Parse answers, with room for a loaded machine.</summary>
-        static void Until(Func<bool> condition)
-        {
-            RunUntil(condition, 3000);
         }
 
         /// <summary>Frames with time for Parse answers that should change nothing.</summary>
