@@ -95,8 +95,8 @@ namespace Example
             }
         }
 
-        /// <summary>press Component.Handler [field]: the handler gets the field's object (or the component
-        /// of the handler's parameter type on it); a slider's value is set first.</summary>
+        /// <summary>press Component.Handler [field|label]: the handler gets the field's object, or the item on
+        /// screen with that label (or the component of the handler's parameter type on it); a slider's value is set first.</summary>
         static string Press(string[] words, float? value, TextWriter output)
         {
             string[] target = words.Length >= 2 && words.Length <= 3 ? words[1].Split('.') : new string[0];
@@ -109,9 +109,15 @@ namespace Example
             if (words.Length == 3)
             {
                 FieldInfo field = Placeholders.Field(component.GetType(), words[2]);
-                if (field == null)
+                // Else an item on screen that its label names (clones no field holds, e.g. the country grid's).
+                argument = field != null ? field.GetValue(component) : Engine.SceneObjects.FirstOrDefault(go => go.activeInHierarchy
+                    && go.GetComponent<Selectable>() != null && OnScreen(go.transform) && go.GetComponentInChildren<Text>()?.text == words[2]);
+                if (argument == null && field == null)
                     return "no such field: " + words[2];
-                argument = field.GetValue(component);
+                // A uGUI control that is not interactable takes no click.
+                Selectable selectable = As(argument, typeof(Selectable)) as Selectable;
+                if (selectable != null && !selectable.interactable)
+                    return "not interactable: " + words[2];
             }
             int count = words.Length == 3 ? 1 : 0;
             MethodInfo handler = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
@@ -167,8 +173,8 @@ namespace Example
         }
 
         /// <summary>
-        /// The scene, then each Text on screen (active, enabled, not empty, not on a hidden canvas) as
-        /// "object: text", then the popup's texts when it is open.
+        /// The scene, then each Text on screen (active, enabled, not empty, not on a hidden canvas or
+        /// the unrevealed results panel) as "object: text", then the popup's texts when it is open.
         /// </summary>
         static void Show(TextWriter output)
         {
@@ -195,6 +201,11 @@ namespace Example
             {
                 UICanvasSwitcher canvas = t.GetComponent<UICanvasSwitcher>();
                 if (canvas != null && !canvas.GetComponent<CanvasGroup>().blocksRaycasts)
+                    return false;
+                // The results panel is off screen until its animation reveals it.
+                UIMenuResults results = t.parent ? t.parent.GetComponent<UIMenuResults>() : null;
+                Animator panel = results ? Placeholders.Get<Animator>(results, "panelResults") : null;
+                if (panel != null && panel.transform == t && !panel.GetCurrentAnimatorStateInfo(0).IsName("Results_reveal"))
                     return false;
             }
             return true;

@@ -127,7 +127,8 @@ namespace Example
             }
             Set(root.AddComponent<RaceLogo>(), "logo", letters);
             Fill(root.AddComponent<RaceLights>(), Get<Component>(game, "canvasLights"));
-            Fill(root.AddComponent<UIMenuResults>());
+            UIMenuResults results = root.AddComponent<UIMenuResults>();
+            Fill(results, Place<Animator>(results, "panelResults"));
 
             RaceMap map = Child(display.transform, "RaceMap").AddComponent<RaceMap>();
             map.raceMarker = raceMarker;
@@ -139,7 +140,8 @@ namespace Example
 
         /// <summary>
         /// A circuit unrolled along +z: the grid behind the start line, then per lap checkpoints 0, 1, 2
-        /// with a time, a logo and a boost pickup between them, and a last checkpoint 0 at the finish.
+        /// with a time, a logo and a boost pickup between them, then checkpoint 0 at the finish, and one
+        /// more lap's checkpoints past it (a circuit goes on: a crossing the race drops is followed by another).
         /// </summary>
         static void Track(TrackLocation location)
         {
@@ -172,19 +174,21 @@ namespace Example
             GameObject ground = new GameObject("Track");
             ground.tag = "Track";
             BoxCollider floor = ground.AddComponent<BoxCollider>();
-            floor.center = new Vector3(0f, -0.5f, laps * lap / 2f);
-            floor.size = new Vector3(40f, 1f, laps * lap + 200f);
+            floor.center = new Vector3(0f, -0.5f, (laps + 1) * lap / 2f);
+            floor.size = new Vector3(40f, 1f, (laps + 1) * lap + 200f);
 
             Transform checkpoints = new GameObject("Checkpoints").transform;
             CollectableParent pickups = new GameObject("Collectables").AddComponent<CollectableParent>();
-            for (int i = 0; i <= laps; i++)
+            for (int i = 0; i <= laps + 1; i++)
             {
                 float start = i * lap;
                 Checkpoint(checkpoints, 0, start);
-                if (i == laps)
+                if (i == laps + 1)
                     break;
                 Checkpoint(checkpoints, 1, start + lap / 3f);
                 Checkpoint(checkpoints, 2, start + lap * 2f / 3f);
+                if (i == laps)
+                    continue;
                 Pickup(pickups, CollectableType.Time, i, start + lap / 6f);
                 Pickup(pickups, CollectableType.Logo, i, start + lap / 2f);
                 Pickup(pickups, CollectableType.Boost, i, start + lap * 5f / 6f);

@@ -120,12 +120,12 @@ public class UIMenuMain : MonoBehaviour
         Managers.Manager.Canvas.Refresh();                              
 
         Managers.Manager.Audio.PlayMenuMusic();
-        Modules.Module.ParseWrapper.ShowAnnouncement();
 
         // A new InternationalCodes component is added each time this menu starts.
         ic = this.gameObject.AddComponent<InternationalCodes>();  
 
         ShowParent();
+        Modules.Module.ParseWrapper.ShowAnnouncement();
     }
 
     private void Update()

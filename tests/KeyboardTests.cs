@@ -64,7 +64,8 @@ namespace Tests
             Assert.All(items, i => Assert.NotNull(i.GetComponent<Image>().sprite));
             Assert.Contains("CountryItemText: Malaysia", Run("show"));
 
-            team.OnSelectable(items[names.IndexOf("Malta")]);
+            Assert.Equal("no such field: Atlantis", Run("press UISubMenuTeam.OnSelectable Atlantis").Trim());
+            Run("press UISubMenuTeam.OnSelectable Malta");
             string form = Run("show");
             Assert.Contains("inputProfileEditCountry: Malta", form);
             Assert.Contains("inputProfileEditCode: MT", form);

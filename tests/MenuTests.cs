@@ -77,6 +77,8 @@ namespace Tests
             EnterMainMenu();
             Button beta = Field<Button>(main, "buttonMainBetaGroup");
             Assert.False(beta.interactable || beta.GetComponent<Image>().enabled || Field<Text>(main, "textMainBetaGroup").enabled);
+            Assert.Equal("not interactable: buttonMainBetaGroup", Run("press UIMenuMain.OnClick buttonMainBetaGroup").Trim());
+            Assert.False(Manager.Canvas.IsShowing);
 
             Run("press UIMenuMain.OnClick buttonMainRace");
             Run("key Return");
@@ -352,6 +354,8 @@ namespace Tests
         [Fact]
         public void SocialPopupsAreLocalizedAndOnlyOkayOpensTheAddressOrWritesThePromo()
         {
+            // A beta build: the published one hides the beta group's button.
+            Manager.Preference.Release = ReleaseSetting.Beta;
             EnterMainMenu();
             Run("press UIMenuMain.OnClick buttonMainOptions");
             Run("press UISubMenuOptions.OnSettingChange buttonLanguage");
@@ -413,6 +417,7 @@ namespace Tests
             Run("wait 15");
             VisitMainMenuAgain();
             Assert.Contains("popup popupMessage: Message Bahasa", Run("show"));
+            Assert.False(Field<UICanvasSwitcher>(Object.FindObjectOfType<UIMenuMain>(), "canvasMain").Interactable);
             Run("press CanvasManager.OnClick buttonClose");
             VisitMainMenuAgain();
             Assert.Contains("popup popupHeader: News Bahasa", Run("show"));

@@ -103,8 +103,9 @@ namespace Tests
             Run("type 46");
             Run("type! okay");
             Run("press UISubMenuTeam.OnInputCustom inputProfileEditCountry");
-            Run("type Malays");
+            Run("type Mal");
             Run("type! okay");
+            Run("press UISubMenuTeam.OnSelectable Malaysia");
             form = Run("show");
             Assert.Contains("inputProfileEditName: Ali 7", form);
             Assert.Contains("inputProfileEditNumber: 46", form);

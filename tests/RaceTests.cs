@@ -153,7 +153,9 @@ namespace Tests
             Manager.Preference.Data.Steering = SteeringControl.Joystick;
             Manager.Preference.Data.Hand = SteeringHand.Left;
             ToStartPrompt();
-            Assert.Contains("textStartRaceHeader: Welcome to Malaysia", Run("show"));
+            string prompt = Run("show");
+            Assert.Contains("textStartRaceHeader: Welcome to Malaysia", prompt);
+            Assert.DoesNotContain("textResults", prompt);
             Run("press UIMenuGame.OnClick buttonStartNo");
             Run("wait 1");
             Assert.Equal("MenuMain", Engine.CurrentScene);
@@ -292,12 +294,14 @@ namespace Tests
         [Fact]
         public void ADroidWinWaitsForThePlayersNextCrossingOfTheLine()
         {
-            string shown = RaceToResults(0.5f);
+            string shown = RaceToResults(0.89f);
             RaceId player = Rider("Player").GetComponent<RaceId>();
             Assert.True(reached[RaceControllerActivity.FinishedWaitForPlayer] < reached[RaceControllerActivity.Finished]);
-            Assert.InRange(player.CurrentLap, 2, 3);
+            // The player's finish came within the half-second guard after the droid's and was dropped:
+            // the race ends on its next crossing, a lap on.
+            Assert.Equal(5, player.CurrentLap);
             Assert.InRange(reached[RaceControllerActivity.Finished] - reached[RaceControllerActivity.Started] - player.FinalTime, 0f, 0.02f);
-            Assert.Contains("textResultsPositionValue: 4th", shown);
+            Assert.Contains("textResultsPositionValue: 3rd", shown);
             Assert.Contains("textProgressInfo: Finish first to unlock the next track.", shown);
             Assert.False(Field<Button>(Object.FindObjectOfType<UIMenuResults>(), "buttonNavigationContinue").interactable);
             Assert.True(Module.Stages.Data.Y15.Indonesia.Locked);
