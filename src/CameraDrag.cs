@@ -68,6 +68,8 @@ public class CameraDrag : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 			{
 				pitch -= inputPitch * speed * Time.deltaTime;
 				yaw += inputYaw * speed * Time.deltaTime;
+				// Each drag event's delta moves the camera once; a pointer held still sends none.
+				inputPitch = inputYaw = 0;
 				
 				pitch = Mathf.Clamp(pitch, minPitch, maxPitch);
 				yaw = Mathf.Clamp(yaw, minYaw, maxYaw);	

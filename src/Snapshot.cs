@@ -41,6 +41,8 @@ public class Snapshot : MonoBehaviour {
 		var w = Screen.width;
 		var h = Screen.height;
 		
+		// The previous snap's texture is released before its replacement is made.
+		if (_snapshot) { Destroy (_snapshot); }
 		_snapshot = new Texture2D (w, h, TextureFormat.RGB24, false);
 
 		if ((bool)_snapFx) { audio.PlayOneShot (_snapFx); }

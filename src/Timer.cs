@@ -111,11 +111,11 @@ public class Timer : MonoBehaviour
 		if (!_isDone) {
 			_isDone = true;
 			isRunning = false;
-			PublishEvent (TimerActivity.Stopped);
 			if (!isPaused) {
 				_stopTime = Time.time;
 			}
 			isPaused = false;
+			PublishEvent (TimerActivity.Stopped);
 		}
 	}
 

@@ -416,11 +416,14 @@ public class UIMenuGame : MonoBehaviour
         {
             textRaceLapValue.text = bike.CurrentLap.ToString() + " / " + Managers.Manager.Game.RaceController.TotalLaps.ToString();            
             laps = bike.CurrentLap;
+            // The current lap's timer starts again from this crossing.
+            lastLapTime = Managers.Manager.Game.RaceController.CurrentTimer.CurrentTime();
         }
         else if (bike.CurrentLap > laps && bike.CurrentLap >= Managers.Manager.Game.RaceController.TotalLaps)
         {
             textRaceLapValue.text = "Final";           
             laps = bike.CurrentLap;
+            lastLapTime = Managers.Manager.Game.RaceController.CurrentTimer.CurrentTime();
         }
 
         // The best lap stays blank until one has been recorded (a time above zero).

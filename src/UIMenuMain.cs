@@ -130,15 +130,16 @@ public class UIMenuMain : MonoBehaviour
 
     private void Update()
     {
-        // Escape closes an open popup, or otherwise returns to the main canvas.
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // Escape closes an open popup, or otherwise returns to the main canvas. On the main canvas
+        // (interactable only while shown with no popup over it) Escape or Return asks to quit.
+        if (Input.GetKeyDown(KeyCode.Escape) && !canvasMain.Interactable)
         {
             if (Managers.Manager.Canvas.IsShowing)
                 Managers.Manager.Canvas.HidePopup();
             else
                 ShowParent();
         }
-        else if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return))
+        else if ((Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return)) && canvasMain.Interactable)
         {
             Managers.Manager.Audio.PlayMenuChange();
 

@@ -66,8 +66,8 @@ public class UIMenuStart : MonoBehaviour
 
     private void Update()
     {
-        // Either key opens the quit popup, and it opens again on every press.
-        if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.Return)) {
+        // Escape opens the quit popup; Return is left to submit the focused button or the popup.
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             Manager.Audio.PlayMenuChange();
             Manager.Canvas.ShowPopup(
                 Manager.Language.GetString("messagePopupHeader"),

@@ -437,7 +437,7 @@ public class UISubMenuGarage : MonoBehaviour {
         // Current
         else if (Module.Stages.Data.CurrentBike == BikeClass.R25) {
             colorY15TabDrawer   .Play("MenuY15Colors_hidden");
-            colorR25TabDrawer   .Play("MenuR25Colors_hidden");
+            colorR25TabDrawer   .Play("MenuR25Colors_standby");
         }
 
         buttonBikeSelect.Close();

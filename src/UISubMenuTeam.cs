@@ -341,8 +341,7 @@ public class UISubMenuTeam : MonoBehaviour
 			// Sound effect
 			Manager.Audio.PlayMenuClick();
 
-			// Print out final result
-			Module.Profile.Data.PlayerName = name;
+			// Print out final result; the profile takes it on the edit's Okay
 			inputProfileEditName.text = name;
 		}
 		else
@@ -363,8 +362,7 @@ public class UISubMenuTeam : MonoBehaviour
 			// Sound effect
 			Manager.Audio.PlayMenuClick();
 
-			// Print out final result
-			Module.Profile.Data.PlayerNumber = number;
+			// Print out final result; the profile takes it on the edit's Okay
 			inputProfileEditNumber.text = number;
 		}
 		else
@@ -393,10 +391,9 @@ public class UISubMenuTeam : MonoBehaviour
 				// get the match
 				string match = parent.IC.StringStartsWithMatch(country);
 
-				// Print out final result
-				Module.Profile.Data.PlayerCountryCode = parent.IC.GetCountryCode(match);
+				// Print out final result; the profile takes it on the edit's Okay
 				inputProfileEditCountry.text = match;
-				inputProfileEditCode.text = Module.Profile.Data.PlayerCountryCode;
+				inputProfileEditCode.text = parent.IC.GetCountryCode(match);
 			}
 		    else
 			{
@@ -469,7 +466,7 @@ public class UISubMenuTeam : MonoBehaviour
 			childPerRow = 5;
 
 		// Adjust
-		int rows = Mathf.CeilToInt(matches.Count / childPerRow) + 1;
+		int rows = Mathf.CeilToInt(matches.Count / (float)childPerRow);
 
 		RectTransform rectOfRoot = canvasSelectCountry.gameObject.GetComponent<RectTransform>();
 		// Cells are 100 by 110, and the root adds 100 of margin in each direction. For example, 5

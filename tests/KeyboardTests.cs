@@ -46,6 +46,11 @@ namespace Tests
             Assert.Equal("Japan", Field<Text>(team, "inputProfileEditCountry").text);
             Assert.Equal("JP", Field<Text>(team, "inputProfileEditCode").text);
             Assert.Contains("inputProfileEditCode: JP", Run("show"));
+
+            // The edit's Cancel drops what the keyboard gave: the profile is as it was.
+            Run("press UISubMenuTeam.OnClick buttonProfileEditCancel");
+            Assert.Equal("00", Module.Profile.Data.PlayerNumber);
+            Assert.Equal("--", Module.Profile.Data.PlayerCountryCode);
         }
 
         [Fact]

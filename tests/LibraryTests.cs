@@ -140,6 +140,10 @@ namespace Tests
             Manager.Pool.Despawn(spark);
             Engine.Step();
             Assert.True(spark == null);
+
+            // A pool added from the prefab alone keeps its clones under the pool manager.
+            Manager.Pool.AddPrefabPool(prefab);
+            Assert.Same(Manager.Pool.transform, Manager.Pool.Spawn("Spark").transform.parent);
         }
 
         [Fact]
@@ -158,6 +162,8 @@ namespace Tests
         public void CullingBringsThePoolDownToCullAboveAfterItsDelay()
         {
             SpawnPool spawn = PlacePool(SparkPrefab(), new PrefabPool { preAlloc = 6, cull = true, cullAbove = 2, cullDelay = 5f });
+            // An empty entry, as the inspector's list may hold, is passed over.
+            spawn.prefabPoolCollection.Insert(0, null);
             Engine.Step();
             Assert.Equal(2, Children(spawn));
 

@@ -80,14 +80,28 @@ namespace Tests
             Assert.Equal("not interactable: buttonMainBetaGroup", Run("press UIMenuMain.OnClick buttonMainBetaGroup").Trim());
             Assert.False(Manager.Canvas.IsShowing);
 
+            // Return asks to quit only on the main canvas: over another popup it leaves that popup's answer alone.
             Run("press UIMenuMain.OnClick buttonMainRace");
             Run("key Return");
-            Assert.Contains("popup popupMessage: Do you want to quit the game?", Run("show"));
+            Assert.False(Manager.Canvas.IsShowing);
+            Run("press UISubMenuRace.OnClickSocial buttonWinnerMalaysia");
+            Run("key Return");
+            Run("press CanvasManager.OnClick buttonOkay");
+            Assert.Equal("MenuMain", Engine.CurrentScene);
+            Run("press UISubMenuRace.OnClickSocial buttonWinnerMalaysia");
             Run("key Escape");
             Assert.False(Manager.Canvas.IsShowing);
             Assert.True(Shown(main, "canvasRace"));
             Run("key Escape");
             Assert.True(Shown(main, "canvasMain"));
+            Assert.False(Manager.Canvas.IsShowing);
+            Run("key Escape");
+            Assert.Contains("popup popupMessage: Do you want to quit the game?", Run("show"));
+            Run("key Escape");
+            Assert.False(Manager.Canvas.IsShowing);
+            Run("key Return");
+            Assert.Contains("popup popupMessage: Do you want to quit the game?", Run("show"));
+            Run("press CanvasManager.OnClick buttonClose");
 
             Run("press UIMenuMain.OnClick buttonMainExit");
             Assert.Equal("MenuEnd", Engine.CurrentScene);
@@ -159,6 +173,7 @@ namespace Tests
             Assert.Equal(BikeColors.R25_Blue, Module.Stages.Data.CurrentBikeColor);
 
             Run("press UISubMenuGarage.OnClick buttonGarageClose");
+            Assert.True(Field<Animator>(garage, "colorR25TabDrawer").GetCurrentAnimatorStateInfo(0).IsName("MenuR25Colors_standby"));
             Restart();
             Assert.Equal(BikeClass.R25, Module.Stages.Data.CurrentBike);
             Assert.Equal(BikeColors.R25_Blue, Module.Stages.Data.CurrentBikeColor);
@@ -436,6 +451,10 @@ namespace Tests
             Assert.True(yaw > 1f && yaw < 25f, "eased back from the 25 degree limit: " + yaw);
             Run("wait 5");
             Assert.True(CameraAngles().y < 0.5f);
+            // A drag moves the camera once; the pointer then held still moves it no further.
+            Run("drag 10 0");
+            Assert.InRange(CameraAngles().y, 0.5f, 1.05f);
+            Run("wait 5");
 
             UISubMenuGarage garage = Object.FindObjectOfType<UISubMenuGarage>();
             Run("press UIMenuMain.OnClick buttonMainGarage");

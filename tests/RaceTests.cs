@@ -205,7 +205,12 @@ namespace Tests
 
             Run("axis Vertical 1");
             Run("axis Horizontal 1");
+            // The current lap's timer starts at the line: the first crossing, just after the start.
+            float lapStart = -1f;
+            RaceController.RaceControllerPlayerEvent lapStarted = id => lapStart = Manager.Game.RaceController.CurrentTimer.CurrentTime();
+            RaceController.OnRaceControllerPlayer += lapStarted;
             Engine.RunSeconds(15f);
+            RaceController.OnRaceControllerPlayer -= lapStarted;
             BikeControl bike = Rider("Player").GetComponent<BikeControl>();
             RaceController race = Manager.Game.RaceController;
             shown = Run("show");
@@ -218,7 +223,8 @@ namespace Tests
             Assert.Contains("textRaceLapValue: 1 / 3", shown);
             Assert.Contains("textRacePlacingValue: 1 / 4", shown);
             float shownTime = (float)TimeSpan.ParseExact(Hud<Text>("textTimerCurrentValue").text, @"mm\:ss\.ff", null).TotalSeconds;
-            Assert.InRange(race.CurrentTimer.CurrentTime() - shownTime, 0f, 0.4f);
+            Assert.True(lapStart > 0f);
+            Assert.InRange(race.CurrentTimer.CurrentTime() - lapStart - shownTime, 0f, 0.4f);
             Assert.Equal(race.CurrentPlacings.OrderByDescending(r => r.transform.position.z), race.CurrentPlacings);
 
             BikeCamera camera = Object.FindObjectOfType<BikeCamera>();
@@ -226,6 +232,12 @@ namespace Tests
             Assert.InRange((camera.transform.position - bike.RiderView.position).magnitude, 4f, 20f);
             Run("key C");
             Assert.InRange((camera.transform.position - bike.RiderView.position).magnitude, 0f, 1f);
+            // In the fixed-step mode (the component's default) a frame that holds two physics steps (here at
+            // double speed) still turns the view once.
+            camera.UnityFixedUpdate = true;
+            Time.timeScale = 2f;
+            Run("key C");
+            Assert.InRange((camera.transform.position - bike.RiderView.position).magnitude, 4f, 20f);
         }
 
         // ---- 4. Pickups ----
@@ -289,6 +301,16 @@ namespace Tests
             Ride(() => player.transform.position.z > Lap + 5f, 10 * 60);
             Assert.Equal(2, id.CurrentLap);
             Assert.Equal(2, race.CurrentLaps);
+
+            // A slower lap, then a faster one: each lap is timed from the crossing before it.
+            float best = id.CurrentBestLapTime;
+            Engine.RunSeconds(5f);
+            player.transform.position = new Vector3(player.transform.position.x, player.transform.position.y, Lap * 5f / 3f - 10f);
+            Ride(() => id.CurrentLap == 3, 10 * 60);
+            Assert.Equal(best, id.CurrentBestLapTime);
+            player.transform.position = new Vector3(player.transform.position.x, player.transform.position.y, Lap * 8f / 3f - 10f);
+            Ride(() => id.CurrentLap == 4, 10 * 60);
+            Assert.InRange(id.CurrentBestLapTime, 1f, best - 0.1f);
         }
 
         [Fact]
@@ -449,7 +471,10 @@ namespace Tests
             timer.RestartTimer();
             Engine.Run(60);
             Assert.Equal(137f / 60f, timer.CurrentTime(), 3);
+            float stoppedAt = 0f;
+            timer.OnTimer += activity => stoppedAt = activity == Timer.TimerActivity.Stopped ? timer.CurrentTime() : stoppedAt;
             timer.StopTimer();
+            Assert.Equal(137f / 60f, stoppedAt, 3);
             timer.StartTimer();
             Engine.Run(30);
             Assert.Equal(137f / 60f, timer.CurrentTime(), 3);
@@ -498,7 +523,7 @@ namespace Tests
                 car.gameObject.AddComponent<CarSelfRighting>();
                 wheel = Part("Wheel", car.transform, new Vector3(1f, 0.4f, 1.5f)).gameObject.AddComponent<Wheel>();
                 wheel.wheelModel = Part("WheelModel", wheel.transform, Vector3.zero);
-                mudguard = Part("Mudguard", car.transform, new Vector3(1f, 0.9f, 1.5f));
+                mudguard = Part("Mudguard", car.transform, new Vector3(1.2f, 0.9f, 1.5f));
                 mudguard.gameObject.AddComponent<Mudguard>().wheel = wheel;
                 suspension = Part("Suspension", car.transform, new Vector3(0.8f, 0.5f, 1.5f));
                 suspension.gameObject.AddComponent<Suspension>().wheel = wheel;
@@ -513,8 +538,11 @@ namespace Tests
             Engine.RunSeconds(2f);
             Assert.Equal(25f, car.CurrentSteerAngle);
             Assert.True(car.transform.position.z > 10f);
+            // The car turned a quarter: the mudguard stays over its wheel, its offset turned with the car.
+            car.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            Engine.Step();
             Assert.Equal(25f, mudguard.localEulerAngles.y, 3);
-            Assert.InRange((mudguard.position - wheel.wheelModel.position - new Vector3(0f, 0.5f, 0f)).magnitude, 0f, 1e-4f);
+            Assert.InRange((mudguard.position - wheel.wheelModel.position - car.transform.rotation * new Vector3(0.2f, 0.5f, 0f)).magnitude, 0f, 1e-4f);
             Assert.Equal(new Vector3(0.8f, 0.5f, 1.5f), suspension.localPosition);
 
             trail.transform.SetParent(null);

@@ -35,9 +35,12 @@ namespace Tests
         }
 
         [Fact]
-        public void ReturnOpensTheQuitPopupAndOkayEndsTheRun()
+        public void EscapeOpensTheQuitPopupAndOkayEndsTheRun()
         {
+            // Return is the key that submits a focused button: it opens no popup.
             Run("key Return");
+            Assert.DoesNotContain("popup", Run("show"));
+            Run("key Escape");
             Assert.Contains("popup popupMessage: Do you want to quit the game?", Run("show"));
             Run("press CanvasManager.OnClick buttonOkay");
             Assert.Equal("MenuEnd", Engine.CurrentScene);

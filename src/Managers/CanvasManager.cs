@@ -55,24 +55,26 @@ namespace Managers
         {			
             HidePopup();
 
+            // Cleared before the callback runs, so a popup that the callback opens keeps its own.
+            System.Action<bool> callback = callbackWhenDone;
+            callbackWhenDone = null;
+
             if (button == buttonClose)
             {
                 Manager.Audio.PlayMenuBack();
-                if (callbackWhenDone != null) 
+                if (callback != null) 
                 {
-                    callbackWhenDone(false);
+                    callback(false);
                 }
             }
             else if (button == buttonOkay)
             {
                 Manager.Audio.PlayMenuClick();
-                if (callbackWhenDone != null) 
+                if (callback != null) 
                 {
-                    callbackWhenDone(true);
+                    callback(true);
                 }
             }
-					
-		callbackWhenDone = null; // Set this null
 	}
 
         public void SetCurrentHilight()
@@ -151,10 +153,10 @@ namespace Managers
         public void ShowPopup(Type t, string message, string buttonLabel, System.Action<bool> callback)
         {
             callbackWhenDone = callback;
+            ShowPopup(t, message);
             buttonOkay.gameObject.SetActive(true);
             buttonOkay.GetComponentInChildren<Text>().text = buttonLabel;
             buttonOkay.GetComponent<Image>().color = currentHilight;
-            ShowPopup(t, message);
         }
 
         public void ShowPopup(string header, string message, System.Action<bool> callback)

@@ -20,11 +20,12 @@ public class PoolManager : MonoBehaviour {
 	
 	/// <summary>
 	/// The GameObject must carry a PoolObject; Dictionary.Add throws ArgumentException if a pool
-	/// with the same PrefabName is already registered.
+	/// with the same PrefabName is already registered. Its clones are kept under this manager.
 	/// </summary>
 	public void AddPrefabPool(GameObject go){
 		PrefabPool pp    = new PrefabPool();
 		pp.prefab        = go.GetComponent<PoolObject>();
+		pp.parent        = gameObject;
 		pp.Awake();
 		pools.Add(pp.prefab.PrefabName, pp);
 	}

@@ -21,7 +21,8 @@ public class  SpawnPool : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Drives culling: each configured pool gets one Poll per frame.
+	/// Drives culling: each configured pool gets one Poll per frame; entries Start skipped are
+	/// skipped here too.
 	/// </summary>
 	void  Update (){
 		if (prefabPoolCollection == null) {
@@ -29,6 +30,9 @@ public class  SpawnPool : MonoBehaviour {
 		}
 
 		foreach (PrefabPool pool in prefabPoolCollection) {
+			if(pool == null || pool.prefab == null){
+				continue;
+			}
 			pool.Poll();
 		}
 	}

@@ -65,6 +65,12 @@ namespace Modules
                     Debug.LogError("Parse - Save Was Cancelled");
                     return;
                 }
+                else if (task.IsFaulted && ((ParseException)task.Exception.InnerExceptions[0]).Code != ParseException.ErrorCode.ObjectNotFound)
+                {
+                    // Only "no record" makes a new one; any other fault leaves the record as it is.
+                    Manager.Debug.Display("Parse - Save Was Faulted");
+                    return;
+                }
                 else if (task.IsFaulted)
                 {
                     Manager.Debug.Display("Parse - Save New Record");

@@ -134,18 +134,17 @@ namespace Ralleria.Race
                         // give a 59 s lap if 62 s was the stored start.
                         float splitTime = lapTime - lastLapStartTime;
 
-                        // lastLapStartTime only moves when a new best is set, so later splits are
-                        // measured from the start of the best lap.
                         if (currentLap > 1 && currentBestLapTime < 0)
                         {
                             currentBestLapTime = splitTime;
-                            lastLapStartTime = lapTime;
                         }
                         else if (currentLap > 1 && splitTime < currentBestLapTime)
                         {
                             currentBestLapTime = splitTime;
-                            lastLapStartTime = lapTime;
                         }
+
+                        // Each counted crossing starts the next lap's split.
+                        lastLapStartTime = lapTime;
 
                         // Overwritten on each lap, so it holds the time of the last counted
                         // crossing.

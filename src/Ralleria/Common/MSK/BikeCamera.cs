@@ -35,6 +35,12 @@ namespace Ralleria.Common.MSK
 
         void Update()
         {
+            //Rider視点切替
+            // Read per frame in either mode: a key is down for one frame, which may hold no fixed
+            // step, or two.
+            if (target && Input.GetKeyDown(KeyCode.C))
+                followCamera ^= true;
+
             // Only one of Update and FixedUpdate runs the camera, chosen by unityFixedUpdate, so
             // the view is never moved twice per frame.
             if (unityFixedUpdate)
@@ -42,10 +48,6 @@ namespace Ralleria.Common.MSK
 
             if (target)
             {
-                //Rider視点切替
-                if (Input.GetKeyDown(KeyCode.C))
-                    followCamera ^= true;
-
                 // The yaw is eased with SmoothDampAngle so a wrap from 359 to 0 degrees turns the
                 // short way.
                 if (followCamera)
@@ -88,10 +90,6 @@ namespace Ralleria.Common.MSK
 
             if (target)
             {
-                //Rider視点切替
-                if (Input.GetKeyDown(KeyCode.C))
-                    followCamera ^= true;
-
                 if (followCamera)
                 {
                     //カメラ　Y浮動小数点 ＝　スムーズダンプ角度　（変換　Y　オイラー角度　＋　後部の角度 ）　－　Y　速度　－　スムーズ

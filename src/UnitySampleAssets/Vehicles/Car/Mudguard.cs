@@ -15,9 +15,8 @@ namespace UnitySampleAssets.Vehicles.Car
         private void Start()
         {
 	        originalRotation = transform.localRotation;
-            // Offset is a world-space vector, so the mudguard follows the wheel's position but not
-            // the car's rotation.
-            offset = transform.position - wheel.wheelModel.transform.position;
+            // Offset is kept in the car's frame, so the mudguard follows the wheel as the car turns.
+            offset = Quaternion.Inverse(wheel.car.transform.rotation)*(transform.position - wheel.wheelModel.transform.position);
         }
 
 
@@ -25,7 +24,7 @@ namespace UnitySampleAssets.Vehicles.Car
         {
             // adjust mudgaurd rotation and position to lock on the wheel
             transform.localRotation = originalRotation*Quaternion.Euler(0, wheel.car.CurrentSteerAngle, 0);
-            transform.position = wheel.wheelModel.transform.position + offset;
+            transform.position = wheel.wheelModel.transform.position + wheel.car.transform.rotation*offset;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace UnitySampleAssets.Vehicles.Car
         private void Update()
         {
             // move the suspension link to visualise the spring
-            transform.localPosition = originalPosition + wheel.suspensionSpringPos*transform.up;
+            transform.localPosition = originalPosition + wheel.suspensionSpringPos*(transform.localRotation*Vector3.up);
         }
     }
 }
