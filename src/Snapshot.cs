@@ -45,7 +45,7 @@ public class Snapshot : MonoBehaviour {
 		if (_snapshot) { Destroy (_snapshot); }
 		_snapshot = new Texture2D (w, h, TextureFormat.RGB24, false);
 
-		if ((bool)_snapFx) { audio.PlayOneShot (_snapFx); }
+		if (_snapFx) { audio.PlayOneShot (_snapFx); }
 
 		_snapshot.ReadPixels (new Rect (0, 0, w, h), 0, 0);
 		

@@ -188,7 +188,7 @@ public class Timer : MonoBehaviour
 
 	string BuildTimeSpan (float secs)
 	{	
-		var countDown = System.TimeSpan.FromSeconds ((double)secs);
+		var countDown = System.TimeSpan.FromSeconds (secs);
 		int milliSecs = countDown.Milliseconds / 100;
 		
 		return string.Format ("{0:D2}:{1:D2}:{2:D2}.{3:D1}", countDown.Hours, countDown.Minutes, countDown.Seconds, milliSecs);
@@ -196,7 +196,7 @@ public class Timer : MonoBehaviour
 	
 	string BuildLapSpan (float secs)
 	{
-		var countDown = System.TimeSpan.FromSeconds ((double)secs);
+		var countDown = System.TimeSpan.FromSeconds (secs);
 		int milliSecs = countDown.Milliseconds / 10;
 		
 		return string.Format ("{0:D2}:{1:D2}.{2:D2}", countDown.Minutes, countDown.Seconds, milliSecs);

@@ -150,8 +150,8 @@ public class UIMenuResults : MonoBehaviour
 
         // Bonuses are subtracted from the race time. For example, 95 s with 3 logos and 10 time
         // bonuses gives 95 − 3 − 1.5 = 90.5 s, shown as "01:30.50".
-        float tsbLogoBonus = (float)logoBonus * logoCollectable;
-        float tsbTimeBonus = (float)timeBonus * timeCollectable;
+        float tsbLogoBonus = logoBonus * logoCollectable;
+        float tsbTimeBonus = timeBonus * timeCollectable;
         float tsbRaceTime = raceTime - tsbLogoBonus - tsbTimeBonus;
 
         textResultsPositionTime.text = this.BuildLapSpan(raceTime);
@@ -250,13 +250,11 @@ public class UIMenuResults : MonoBehaviour
         if (suffix >= end.Length)
             suffix = end.Length - 1;
 
-        string pos = string.Format(
+        return string.Format(
             "{0}{1}",
             index,
             end[suffix]
         );
-
-        return pos;
     }
 
     #endregion

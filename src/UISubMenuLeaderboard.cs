@@ -60,16 +60,16 @@ public class UISubMenuLeaderboard : MonoBehaviour
         // The handlers are added in OnEnable and removed in OnDisable, so an inactive menu gets no
         // language, canvas or leaderboard events. Equal delegates over the same method and target
         // are removed by -=.
-        LanguageManager.OnLanguageChanged += new LanguageManager.LanguageEvent(OnLanguageChanged);
-        CanvasManager.OnCanvasRefresh += new CanvasManager.CanvasEvent(OnCanvasRefresh);
-        Leaderboard.OnLeaderboard += new Leaderboard.LeaderboardEvent(OnLeaderboard);
+        LanguageManager.OnLanguageChanged += OnLanguageChanged;
+        CanvasManager.OnCanvasRefresh += OnCanvasRefresh;
+        Leaderboard.OnLeaderboard += OnLeaderboard;
     }
 
     protected void OnDisable()
     {
-        LanguageManager.OnLanguageChanged -= new LanguageManager.LanguageEvent(OnLanguageChanged);
-        CanvasManager.OnCanvasRefresh -= new CanvasManager.CanvasEvent(OnCanvasRefresh);
-        Leaderboard.OnLeaderboard -= new Leaderboard.LeaderboardEvent(OnLeaderboard);
+        LanguageManager.OnLanguageChanged -= OnLanguageChanged;
+        CanvasManager.OnCanvasRefresh -= OnCanvasRefresh;
+        Leaderboard.OnLeaderboard -= OnLeaderboard;
     }
 
     void Start()

@@ -212,7 +212,7 @@ public class UISubMenuTeam : MonoBehaviour
 
 		if (button == buttonGearSelect)
 		{
-			if (buttonGearSelect.isOpen == true)
+			if (buttonGearSelect.isOpen)
 			{
 				// Transition out
 				gearTabDrawer.Play("MenuSelect3_close");
@@ -235,7 +235,7 @@ public class UISubMenuTeam : MonoBehaviour
 		Manager.Audio.PlayMenuClick();
 
 		// Do nothing if button is locked
-		if (button.isLocked == true)
+		if (button.isLocked)
 			return;
 
 		// Assign
@@ -548,7 +548,7 @@ public class UISubMenuTeam : MonoBehaviour
 	/// </summary>
 	void CloseAnyTabDrawers()
 	{
-		if (buttonGearSelect.isOpen == true)
+		if (buttonGearSelect.isOpen)
 		{
 			// UI Tab sound
 			Manager.Audio.PlayMenuTabDrawer();

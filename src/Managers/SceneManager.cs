@@ -36,7 +36,7 @@ namespace Managers{
 
 		public void LoadNextScene(){
 
-			if ((int)nextSceneToLoad == (int)SceneNames.NotSet) {
+			if (nextSceneToLoad == SceneNames.NotSet) {
 				return;
 			}
 
@@ -54,7 +54,7 @@ namespace Managers{
 
 		public void RestartScene(){
 
-			if ((int)currentScene == (int)SceneNames.NotSet){
+			if (currentScene == SceneNames.NotSet){
 				return;
 			}
 

@@ -231,7 +231,7 @@ namespace Modules
         string AnonEmailString()
         {
             string emailString = System.Guid.NewGuid().ToString().Replace("-", string.Empty);
-            emailString = (string)emailString + "@no-reply.com";
+            emailString = emailString + "@no-reply.com";
             return emailString;
         }
 
@@ -292,9 +292,9 @@ namespace Modules
         void Save()
         {
             // Save Local to Server
-            ParseUser.CurrentUser["playerName"] = (object)data.PlayerName;
-            ParseUser.CurrentUser["playerNumber"] = (object)data.PlayerNumber;
-            ParseUser.CurrentUser["playerCountry"] = (object)data.PlayerCountryCode;
+            ParseUser.CurrentUser["playerName"] = data.PlayerName;
+            ParseUser.CurrentUser["playerNumber"] = data.PlayerNumber;
+            ParseUser.CurrentUser["playerCountry"] = data.PlayerCountryCode;
             ParseUser.CurrentUser.SaveAsync().ContinueWith(task =>
             {
                 if (task.IsFaulted || task.IsCanceled)

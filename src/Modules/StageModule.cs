@@ -351,8 +351,7 @@ namespace Modules
         public Options CurrentBikes()
         {
             // The third slot is always reported as false.
-            var list = new Options(_stageData.Y15.Locked, _stageData.R25.Locked, false);
-            return list;
+            return new Options(_stageData.Y15.Locked, _stageData.R25.Locked, false);
         }
 
         /// <summary>

@@ -104,8 +104,8 @@ namespace Ralleria.Race
             wpt = gameObject.GetComponent<WaypointProgressTracker>();
             // Riders are told apart by tag; a rider tagged neither is treated as AI by
             // OnRaceController.
-            isPlayer = (gameObject.CompareTag("Player") ? true : false);
-            isDroid = (gameObject.CompareTag("Droid") ? true : false);
+            isPlayer = gameObject.CompareTag("Player");
+            isDroid = gameObject.CompareTag("Droid");
         }
 
         void FixedUpdate()

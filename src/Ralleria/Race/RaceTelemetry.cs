@@ -30,9 +30,9 @@ namespace Ralleria.Race
         {
             float u = bikeController.CurrentSpeed;
 
-            // Units 0 means km/h, anything else mph; result is rounded and capped at 9999,
+            // Metric means km/h, anything else mph; result is rounded and capped at 9999,
             // negatives clamp to 0.
-            if (Managers.Manager.Preference.Data.Units == 0)
+            if (Managers.Manager.Preference.Data.Units == Defaults.UnitSetting.Metric)
                 return Mathf.Min(9999, Mathf.Round(Convert_Ms_Kmh(u)));
             else
                 return Mathf.Min(9999, Mathf.Round(Convert_Ms_Mph(u)));
@@ -43,8 +43,7 @@ namespace Ralleria.Race
         /// </summary>
         public float Rpm()
         {
-            float r = bikeController.motorRPM / bikeController.bikeSetting.maxRPM;
-            return r;
+            return bikeController.motorRPM / bikeController.bikeSetting.maxRPM;
         }
 
         public string Gear()
