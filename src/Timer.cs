@@ -188,17 +188,17 @@ public class Timer : MonoBehaviour
 
 	string BuildTimeSpan (float secs)
 	{	
-		var countDown = System.TimeSpan.FromSeconds (secs);
-		int milliSecs = countDown.Milliseconds / 100;
+		var span = System.TimeSpan.FromSeconds (secs);
+		int tenths = span.Milliseconds / 100;
 		
-		return string.Format ("{0:D2}:{1:D2}:{2:D2}.{3:D1}", countDown.Hours, countDown.Minutes, countDown.Seconds, milliSecs);
+		return string.Format ("{0:D2}:{1:D2}:{2:D2}.{3:D1}", span.Hours, span.Minutes, span.Seconds, tenths);
 	}
 	
 	string BuildLapSpan (float secs)
 	{
-		var countDown = System.TimeSpan.FromSeconds (secs);
-		int milliSecs = countDown.Milliseconds / 10;
+		var span = System.TimeSpan.FromSeconds (secs);
+		int hundredths = span.Milliseconds / 10;
 		
-		return string.Format ("{0:D2}:{1:D2}.{2:D2}", countDown.Minutes, countDown.Seconds, milliSecs);
+		return string.Format ("{0:D2}:{1:D2}.{2:D2}", span.Minutes, span.Seconds, hundredths);
 	}
 }

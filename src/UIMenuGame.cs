@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using RaceController = Ralleria.Race.RaceController;
 using RaceControllerActivity = Ralleria.Race.RaceControllerActivity;
 using RaceId = Ralleria.Race.RaceId;
-using BikeTelemetry = Ralleria.Race.RaceTelemetry;
+using RaceTelemetry = Ralleria.Race.RaceTelemetry;
 
 /// <summary>
 /// Drives the in-race display: the start prompt, the start lights, the live speed, gear, lap,
@@ -89,7 +89,7 @@ public class UIMenuGame : MonoBehaviour
     // Components that Adjust the Race UI:
 
     private RaceLogo raceLogo;
-    private BikeTelemetry raceTelem;
+    private RaceTelemetry raceTelem;
     private RaceLights raceLights;
 
     private UIMenuResults panelResults;
@@ -152,7 +152,7 @@ public class UIMenuGame : MonoBehaviour
         // included.
         Managers.Manager.Language.Refresh();
         raceLogo = this.gameObject.GetComponent<RaceLogo>();
-        raceTelem = FindObjectOfType<BikeTelemetry>();
+        raceTelem = FindObjectOfType<RaceTelemetry>();
         raceLights = this.gameObject.GetComponent<RaceLights>();
 
         displayNext = Time.time + displayDelay;

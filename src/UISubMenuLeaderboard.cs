@@ -398,7 +398,7 @@ public class UISubMenuLeaderboard : MonoBehaviour
         bool oe = true;
         RectTransform parentSize = this.panelItems.GetComponent<RectTransform>();
         bool bg = true;
-        int index = leaderboard.Players.Count;
+        int rowCount = leaderboard.Players.Count;
 
         // Add a blank item as header offset
         UILeaderboardItem itemB = (UILeaderboardItem)Instantiate(this.leaderboardItemBlank, Vector3.zero, Quaternion.identity);
@@ -407,7 +407,7 @@ public class UISubMenuLeaderboard : MonoBehaviour
         string y15label = Manager.Language.GetString("labelBikeNameY15");
         string r25label = Manager.Language.GetString("labelBikeNameR25");
 
-        for ( int i = 0; i < index; i++ )
+        for ( int i = 0; i < rowCount; i++ )
         {
             UILeaderboardItem item = (UILeaderboardItem)Instantiate(this.leaderboardItem, Vector3.zero, Quaternion.identity);
             item.transform.SetParent(this.panelItems.gameObject.transform, false);
@@ -442,11 +442,11 @@ public class UISubMenuLeaderboard : MonoBehaviour
         itemF.transform.SetParent(this.panelItems.gameObject.transform, false);
 
         // Resize the panel
-        index = index + 2;
+        rowCount = rowCount + 2;
         // The panel holds the player rows plus the two blank rows, at 40 units per row. For
         // example, 10 players give 12 rows and a height of 480. The width delta stays 0, so the
         // width follows the anchors.
-        parentSize.sizeDelta = new Vector2(0.0f, index * 40.0f);
+        parentSize.sizeDelta = new Vector2(0.0f, rowCount * 40.0f);
 
         // Set Scrollbar to top
         this.scrollbar.value = 1.0f;

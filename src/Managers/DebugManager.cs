@@ -54,13 +54,13 @@ namespace Managers
             Display(message, Extensions.MessageType.Debug);
         }
 
-        public void Display(string format, params object[] obj)
+        public void Display(string format, params object[] args)
         {
             if (!checkEnabled)
             {
                 return;
             }
-            var message = string.Format(format, obj);
+            var message = string.Format(format, args);
             Display(message, Extensions.MessageType.Debug);
         }
 

@@ -255,12 +255,12 @@ namespace Modules
         /// <summary>
         /// Authenticate User with device id
         /// </summary>
-        /// <param name="playerName">Username</param>
-        /// <param name="playerPassword">Password</param>
-        void Login(string playerName, string playerPassword)
+        /// <param name="username">Username</param>
+        /// <param name="password">Password</param>
+        void Login(string username, string password)
         {
             Manager.Debug.Display("LoginAsync");
-            ParseUser.LogInAsync(playerName, playerPassword).ContinueWith(task =>
+            ParseUser.LogInAsync(username, password).ContinueWith(task =>
             {
                 if (task.IsFaulted || task.IsCanceled)
                 {

@@ -261,15 +261,15 @@ namespace Modules
             AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
-            AndroidJavaObject launchIntent = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
-            int number = launchIntent.Call<int>("size");
+            AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
+            int number = installedPackages.Call<int>("size");
 
             for (int i = 0; i < number; i++)
             {
-                AndroidJavaObject item = launchIntent.Call<AndroidJavaObject>("get", i);
-                string info = item.Get<string>("packageName");
+                AndroidJavaObject item = installedPackages.Call<AndroidJavaObject>("get", i);
+                string packageName = item.Get<string>("packageName");
 
-                if (info.CompareTo(package) == 0)
+                if (packageName.CompareTo(package) == 0)
                     return true;
             }
             return false;

@@ -1,6 +1,5 @@
 using Managers;
 using Ralleria.Defaults;
-using RHand = Ralleria.Defaults.SteeringHand;
 using Ralleria.Race;
 using UnityEngine;
 
@@ -41,7 +40,7 @@ namespace Ralleria.CrossPlatformInput
             switch (Manager.Preference.Data.Steering)
             {
                 case SteeringControl.Tilt:
-                    if (Manager.Preference.Data.Hand == RHand.Left)
+                    if (Manager.Preference.Data.Hand == SteeringHand.Left)
                     {
                         currentRig = bikeTiltLeft;
                     }
@@ -52,7 +51,7 @@ namespace Ralleria.CrossPlatformInput
                     }
                     break;
                 case SteeringControl.Joystick:
-                    if (Manager.Preference.Data.Hand == RHand.Left)
+                    if (Manager.Preference.Data.Hand == SteeringHand.Left)
                     {
                         currentRig = bikeJoystickLeft;
                     }

@@ -372,25 +372,25 @@ namespace Ralleria.Race
             // Applied to every grid point, so riders appear slightly left and above each spawn
             // marker.
             Vector3 offset = new Vector3(-0.9f, 1f, 0f);
-            int unitySpawnIndex = 0;
+            int droidCount = 0;
 
             if (useDroids)
             {
                 // The droid count doubles as the player's grid index, so the player always takes
                 // the slot after the last droid; the grid needs at least count + 1 spawn points.
-                if (Managers.Manager.Preference.Data.Graphics == Defaults.GraphicSetting.Good) unitySpawnIndex = Defaults.Riders.Good;
-                else if (Managers.Manager.Preference.Data.Graphics == Defaults.GraphicSetting.Advanced) unitySpawnIndex = Defaults.Riders.Advanced;
-                else unitySpawnIndex = Defaults.Riders.Fast;
+                if (Managers.Manager.Preference.Data.Graphics == Defaults.GraphicSetting.Good) droidCount = Defaults.Riders.Good;
+                else if (Managers.Manager.Preference.Data.Graphics == Defaults.GraphicSetting.Advanced) droidCount = Defaults.Riders.Advanced;
+                else droidCount = Defaults.Riders.Fast;
 
                 // Spawn the droids first
-                for (int i = 0; i < unitySpawnIndex; i++)
+                for (int i = 0; i < droidCount; i++)
                 {
                     Instantiate(droidRider, raceGrid.SpawnPoint[i].transform.position + offset, raceGrid.SpawnPoint[i].transform.rotation);
                 }
             }
             
             // Spawn the player
-            GameObject player = (GameObject)Instantiate(playerRider, raceGrid.SpawnPoint[unitySpawnIndex].transform.position + offset, raceGrid.SpawnPoint[unitySpawnIndex].transform.rotation);
+            GameObject player = (GameObject)Instantiate(playerRider, raceGrid.SpawnPoint[droidCount].transform.position + offset, raceGrid.SpawnPoint[droidCount].transform.rotation);
             BikeControl playerController = player.GetComponent<BikeControl>();
 
             playerController.DelayForCrash = delayForCrash;
