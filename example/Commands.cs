@@ -59,7 +59,7 @@ namespace Example
                 case "wait":
                     if (words.Length == 2 && Number(words[1], out x))
                     {
-                        Play((int)Math.Ceiling(x * 60f - 1e-4f));
+                        Play(Engine.Frames(x));
                         return !Engine.QuitRequested;
                     }
                     error = "usage: wait <seconds>";

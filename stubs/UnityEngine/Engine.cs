@@ -216,10 +216,16 @@ namespace UnityEngine
                 Step();
         }
 
-        /// <summary>Runs ceil(seconds * 60) frames.</summary>
+        /// <summary>Runs Frames(seconds) frames.</summary>
         public static void RunSeconds(float seconds)
         {
-            Run((int)Math.Ceiling(seconds * 60f - 1e-4f));
+            Run(Frames(seconds));
+        }
+
+        /// <summary>The frames that make up seconds of game time: ceil(seconds * 60).</summary>
+        public static int Frames(float seconds)
+        {
+            return (int)Math.Ceiling(seconds * 60f - 1e-4f);
         }
 
         /// <summary>Input.GetKeyDown(key) is true during the next frame only.</summary>
